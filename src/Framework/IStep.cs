@@ -1,0 +1,7 @@
+namespace Framework
+{
+    public interface IStep
+    {
+        bool IsAchieved();
+    }
+}

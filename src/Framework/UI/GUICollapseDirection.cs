@@ -1,0 +1,10 @@
+namespace Framework.UI
+{
+    public enum GUICollapseDirection
+    {
+        Top,
+        Bottom,
+        Left,
+        Right
+    }
+}
