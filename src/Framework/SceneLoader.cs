@@ -91,6 +91,7 @@ namespace Framework {
 		#region MonoBehaviours
 		void Awake () {
 			InitDefaultValues();
+			Application.lowMemory += OnMemoryWarningAction;
 		}
 
 
@@ -479,8 +480,19 @@ namespace Framework {
 				Debug.Log("[SceneLoader] EventWillPauseScene " + p_sceneName);
 				if (WillPauseScene != null)
 					WillPauseScene(p_sceneName);
+
+				SetSceneRootsActive(p_sceneName, false);
 			} catch (Exception e) {
 				Debug.LogException(e);
+			}
+		}
+
+		/// <summary>
+		/// A paused scene is kept with its roots inactive, so it stops running until it is resumed.
+		/// </summary>
+		private void SetSceneRootsActive(string p_sceneName, bool p_active) {
+			foreach (GameObject go in SceneManager.GetSceneByName(p_sceneName).GetRootGameObjects()) {
+				go.SetActive(p_active);
 			}
 		}
 
@@ -499,6 +511,8 @@ namespace Framework {
 				Debug.Log("[SceneLoader] EventWillResumeScene " + p_sceneName);
 				if (WillResumeScene != null)
 					WillResumeScene(p_sceneName);
+
+				SetSceneRootsActive(p_sceneName, true);
 			} catch (Exception e) {
 				Debug.LogException(e);
 			}
