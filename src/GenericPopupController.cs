@@ -28,6 +28,7 @@ public class GenericPopupController : MonoBehaviour, IManager, IDisposable
     /// Ids of opened prompts, newest on top; a null id is pushed when the caller gives none.
     /// </summary>
     private Stack<string> m_currentPromptIds = new Stack<string>();
+    private Queue<float> m_frameTimes = new Queue<float>();
 
     [Header("Debug")]
     [SerializeField]
@@ -83,8 +84,20 @@ public class GenericPopupController : MonoBehaviour, IManager, IDisposable
         this.AllowInteractionWithLoadingPanel(true);
     }
 
+    /// <summary>
+    /// While the debug canvas is enabled, shows the frame rate averaged over the last m_FPSMovAverage
+    /// frames and the prompts' current sorting order.
+    /// </summary>
     private void Update()
     {
+        if (m_debugCanvas == null || !m_debugCanvas.enabled)
+            return;
+
+        m_frameTimes.Enqueue(Time.unscaledDeltaTime);
+        while (m_frameTimes.Count > m_FPSMovAverage)
+            m_frameTimes.Dequeue();
+        m_FPSValue.text = Mathf.RoundToInt(m_frameTimes.Count / m_frameTimes.Sum()).ToString();
+        m_SOValue.text = m_currentSortOrder.ToString();
     }
 
     /// <summary>

@@ -24,11 +24,10 @@ namespace Framework
 
         private ScrollRect m_scrollRect;
         /// <summary>
-        /// Fixed ids 0 and 1 are shared by every instance, so enabling one scroller kills the
-        /// tweens of others.
+        /// Ids of this instance's own, so enabling one scroller leaves the tweens of others.
         /// </summary>
-        private int m_horizontalTweenId = 0;
-        private int m_verticalTweenId = 1;
+        private object m_horizontalTweenId = new object();
+        private object m_verticalTweenId = new object();
 
         private void Awake()
         {

@@ -210,10 +210,11 @@ namespace Framework
 			// After a timeout sets m_stopped, completions still log but no longer update the
 			// display or start further steps.
 			if (m_stopped) return;
-			UpdateHUDIfNeeds(GetGlobalUpdateRatio(1f), p_loader.GetType().Name, p_loadingText);
+			UpdateHUDIfNeeds(GetGlobalUpdateRatio(0f), p_loader.GetType().Name, p_loadingText);
 			// The next scene is only scheduled when every step has finished without error.
 			if (m_loaders.All(iLoader => iLoader.IsFinished && iLoader.NoError))
 			{
+				m_timeOuts.Clear();
 				UpdateHUDIfNeeds(1f, "==END==", p_loadingText);
 				
 				if (m_autoStartAfterLoading)

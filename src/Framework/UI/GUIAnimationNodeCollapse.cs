@@ -100,10 +100,7 @@ namespace Framework.UI
                                 , float p_overrideDuration = -1.0F
                                 , AnimationCurve p_overrideCurve = null)
         {
-            // Flips the flag first, so ToggleAnimation sees no change and only runs the callback
-            // without tweening.
-            m_toggled = !m_toggled;
-            this.ToggleAnimation(m_toggled, p_callback, p_overrideDuration, p_overrideCurve);
+            this.ToggleAnimation(!m_toggled, p_callback, p_overrideDuration, p_overrideCurve);
         }
 
         /// <summary>

@@ -66,10 +66,8 @@ namespace Framework.UI
             // Hidden means zero scale; the shown scale is the one the root had at initialization.
             m_initialSize = Vector3.zero;
             m_targetSize = m_nodeRoot.localScale;
-            // Scale nodes reuse the global collapse duration and curve; there are no separate
-            // scale settings read here.
-            m_duration = m_overrideDuration ? m_customDuration : GUIAnimationNodes.globalCollapseDuration;
-            m_curve = m_overrideCurve ? m_customCurve : GUIAnimationNodes.globalCollapseCurve;
+            m_duration = m_overrideDuration ? m_customDuration : GUIAnimationNodes.globalScaleDuration;
+            m_curve = m_overrideCurve ? m_customCurve : GUIAnimationNodes.globalScaleCurve;
             this.ResetAnimation();
         }
 
@@ -135,9 +133,7 @@ namespace Framework.UI
         {
             if (m_nodeRoot == null)
                 return;
-            // Vector2 lerp returns a 2D result, so after the conversion the z scale is set to 0 on
-            // every frame.
-            m_nodeRoot.localScale = Vector2.LerpUnclamped(m_targetSize, m_initialSize
+            m_nodeRoot.localScale = Vector3.LerpUnclamped(m_targetSize, m_initialSize
                                                         , p_overrideCurve == null ? m_curve.Evaluate(p_value) : p_overrideCurve.Evaluate(p_value));
         }
     }
