@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Framework;
 using UnityEngine;
@@ -84,6 +85,8 @@ public class BootTests : GameTest
         Assert.Contains("(2%) ResourceLoader", Log);
         Assert.Contains("(11%) ResourceLoader", Log);
         Assert.DoesNotContain("(3%)", Log);
+        int[] percents = Regex.Matches(Log, @"\((\d+)%\)").Select(p_match => int.Parse(p_match.Groups[1].Value)).ToArray();
+        Assert.Equal(percents.OrderBy(p_percent => p_percent), percents);
     }
 
     [Fact]
