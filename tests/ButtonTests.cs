@@ -67,5 +67,6 @@ public class ButtonTests : GameTest
         Assert.NotEqual(GUIButtonNodes.standardDisabledTransition.color, ColorOf(node));
         node.SetDirty();
         Assert.Equal(GUIButtonNodes.standardDisabledTransition.color, ColorOf(node));
+        Assert.Contains("[GUIStandardButtonNode] play pressed - Bump to scale 0.9", Log);
     }
 }

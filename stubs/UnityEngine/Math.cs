@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-
         public static float Clamp(float p_value, float p_min, float p_max)
         {
             return Math.Min(Math.Max(p_value, p_min), p_max);
@@ -53,8 +51,6 @@ namespace UnityEngine
         {
             return p_a + (p_b - p_a) * p_t;
         }
-
-        public override string ToString() { return "(" + x + ", " + y + ")"; }
     }
 
     public struct Vector3
@@ -86,8 +82,6 @@ namespace UnityEngine
         {
             return LerpUnclamped(p_a, p_b, Mathf.Clamp01(p_t));
         }
-
-        public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
     }
 
     /// <summary>A rotation, held as its Euler angles.</summary>

@@ -96,20 +96,21 @@ namespace Framework.UI
         private void ApplyState(bool p_animated)
         {
             if (!m_interactable)
-                this.ApplyTransition(GUIButtonNodes.standardDisabledTransitionType, GUIButtonNodes.standardDisabledTransition, p_animated);
+                this.ApplyTransition("disabled", GUIButtonNodes.standardDisabledTransitionType, GUIButtonNodes.standardDisabledTransition, p_animated);
             else if (m_pressed)
-                this.ApplyTransition(GUIButtonNodes.standardPressedTransitionType, GUIButtonNodes.standardPressedTransition, p_animated);
+                this.ApplyTransition("pressed", GUIButtonNodes.standardPressedTransitionType, GUIButtonNodes.standardPressedTransition, p_animated);
             else if (m_highlighted)
-                this.ApplyTransition(GUIButtonNodes.standardHighlightedTransitionType, GUIButtonNodes.standardHighlightedTransition, p_animated);
+                this.ApplyTransition("highlighted", GUIButtonNodes.standardHighlightedTransitionType, GUIButtonNodes.standardHighlightedTransition, p_animated);
             else
-                this.ApplyTransition(GUIButtonNodes.standardNormalTransitionType, GUIButtonNodes.standardNormalTransition, p_animated);
+                this.ApplyTransition("normal", GUIButtonNodes.standardNormalTransitionType, GUIButtonNodes.standardNormalTransition, p_animated);
         }
 
         /// <summary>
         /// A ColorTint state also brings the scale back to the node's own.
         /// </summary>
-        private void ApplyTransition(GUIButtonTransitionType p_type, Transition p_transition, bool p_animated)
+        private void ApplyTransition(string p_state, GUIButtonTransitionType p_type, Transition p_transition, bool p_animated)
         {
+            Debug.Log("[GUIStandardButtonNode] " + m_id + " " + p_state + " - " + p_type + (p_type == GUIButtonTransitionType.ColorTint ? " to colour " + p_transition.color : " to scale " + p_transition.scale));
             Color fromColor = m_graphic.color;
             Vector3 fromScale = transform.localScale;
             Action<float> apply = (float v) =>
