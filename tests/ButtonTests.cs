@@ -36,6 +36,7 @@ public class ButtonTests : GameTest
 
         relay.Reset();
         Assert.Equal(GUIButtonNodes.standardNormalTransition.color, ColorOf(play));
+        Assert.True(play.GetComponent<Button>().interactable);
         relay.SetInteractable(false, "play", false);
         Assert.Equal(GUIButtonNodes.standardDisabledTransition.color, ColorOf(quit));
         Assert.Equal(GUIButtonNodes.standardNormalTransition.color, ColorOf(play));

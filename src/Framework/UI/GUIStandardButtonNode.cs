@@ -42,10 +42,9 @@ namespace Framework.UI
 
         public void Reset()
         {
-            m_interactable = true;
             m_highlighted = false;
             m_pressed = false;
-            this.ApplyState(false);
+            this.SetInteractable(true, false);
         }
 
         public void SetInteractable(bool p_value, bool p_animated = true)
