@@ -455,10 +455,7 @@ namespace Framework {
 				if (WillUnloadScene != null)
 					WillUnloadScene(p_sceneName);
 
-				Scene oldScene = SceneManager.GetSceneByName(p_sceneName);
-				foreach (GameObject go in oldScene.GetRootGameObjects()) {
-					go.SetActive(false);
-				}
+				SetSceneRootsActive(p_sceneName, false);
 
 			} catch (Exception e) {
 				Debug.LogException(e);
@@ -488,7 +485,8 @@ namespace Framework {
 		}
 
 		/// <summary>
-		/// A paused scene is kept with its roots inactive, so it stops running until it is resumed.
+		/// Sets every root object of the scene active or not: an unloading or paused scene stops running,
+		/// a resumed one runs again.
 		/// </summary>
 		private void SetSceneRootsActive(string p_sceneName, bool p_active) {
 			foreach (GameObject go in SceneManager.GetSceneByName(p_sceneName).GetRootGameObjects()) {
