@@ -44,8 +44,6 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 p_a, Vector2 p_b) { return new Vector2(p_a.x - p_b.x, p_a.y - p_b.y); }
         public static Vector2 operator *(Vector2 p_a, float p_d) { return new Vector2(p_a.x * p_d, p_a.y * p_d); }
         public static Vector2 operator *(float p_d, Vector2 p_a) { return p_a * p_d; }
-        public static implicit operator Vector3(Vector2 p_v) { return new Vector3(p_v.x, p_v.y, 0); }
-        public static implicit operator Vector2(Vector3 p_v) { return new Vector2(p_v.x, p_v.y); }
 
         public static Vector2 LerpUnclamped(Vector2 p_a, Vector2 p_b, float p_t)
         {
