@@ -61,9 +61,11 @@ public class SceneLoaderTests : GameTest
         loader.LoadNextScene("Nowhere");
         Assert.Contains("the scene Nowhere doesn't exist", Log);
         loader.LoadNextScene("Other");
-        Until(() => loader.IsLoading);
         loader.LoadNextScene("Next");
-        Assert.Contains("Cannot load scene Next, a scene is already loading", Log);
+        Assert.Equal(1, Count("Cannot load scene Next, a scene is already loading"));
+        Until(() => SceneManager.GetSceneByName("Loading") != null);
+        loader.LoadNextScene("Next");
+        Assert.Equal(2, Count("Cannot load scene Next, a scene is already loading"));
         Until(() => !loader.IsLoading);
         Assert.Equal("Other", loader.CurrentScene);
         Assert.Equal(2, Count("PlayOneShot changeScene"));

@@ -170,12 +170,14 @@ namespace Framework {
 
 		#region Load Scene
 		/// <summary>
-		/// Records the outgoing scene in the history, then plays the camera transition (Cutoff 0 to
-		/// 1 over 0.6 s) before loading, or loads at once when there is no SimpleTransition.
+		/// Claims IsLoading at once, so a second call during the transition is refused, records the
+		/// outgoing scene in the history, then plays the camera transition (Cutoff 0 to 1 over 0.6 s)
+		/// before loading, or loads at once when there is no SimpleTransition.
 		/// </summary>
 		public void LoadNextScene(string sceneName, LoadingParameters parameters = null, Parameters nextSceneParams = null, bool forceUnload = false) {
 			if (!CanChangeScene(sceneName))
 				return;
+			IsLoading = true;
 
 			GM.Get<AudioManager>().PlaySound(SoundEnum.changeScene);
 			AddCurrentSceneInBreadcrum();
