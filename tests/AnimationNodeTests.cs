@@ -122,9 +122,13 @@ public class AnimationNodeTests : GameTest
     {
         RectTransform panel = Root("Panel", 100, 50);
         GUIAnimationNodeBounce bounce = Create<GUIAnimationNodeBounce>("Bounce", "m_nodeRoot", panel);
+        GUIAnimationNodeBounce active = Create<GUIAnimationNodeBounce>("Active", "m_nodeRoot", Root("Shown", 100, 50), "m_startActive", true);
         Frames(1);
+        Assert.False(bounce.toggled);
+        Assert.True(active.toggled);
+        Assert.Equal(new Vector2(0, 50), active.NodeRoot.anchoredPosition);
         bool played = false;
-        bounce.ToggleAnimation(!bounce.toggled, () => played = true);
+        bounce.ToggleAnimation(true, () => played = true);
         Until(() => played);
         Assert.Equal(new Vector2(0, 50), panel.anchoredPosition);
         Assert.Equal(new Vector3(2, 1, 1), panel.localScale);

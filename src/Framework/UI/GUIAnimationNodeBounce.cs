@@ -109,9 +109,10 @@ namespace Framework.UI
         {
             if (m_nodeRoot == null)
                 return;
-            // m_toggled is set opposite to m_startActive, and no position or scale is applied
-            // here.
-            m_toggled = !m_startActive;
+            // An active node rests where a toggle ends (curve value 1), an inactive one where it
+            // starts (0).
+            m_toggled = m_startActive;
+            this.SetAnimation(m_startActive ? 1.0F : 0.0F);
         }
 
         public void PlayAnimation(Action p_callback = null
