@@ -9,7 +9,7 @@ public static class TweenCustom {
 	public static void Add(GameObject p_gameObject, float p_from, float p_to, float p_duration, Action<float> p_action, Action p_callBack, bool p_bAllowMultiple = false) {
 		TweenUtil tweenUtil = p_gameObject.GetComponent<TweenUtil>();
 		if (tweenUtil != null && !p_bAllowMultiple) {
-			UnityEngine.Object.Destroy(tweenUtil);
+			UnityEngine.Object.DestroyImmediate(tweenUtil);
 		}
 		
 		tweenUtil = p_gameObject.AddComponent<TweenUtil>();
@@ -19,7 +19,7 @@ public static class TweenCustom {
 	public static void Add(GameObject p_gameObject, float p_from, float p_to, float p_duration, Action<float> p_action, Func<float, float> p_func, Action p_callBack, bool p_bAllowMultiple = false) {
 		TweenUtil tweenUtil = p_gameObject.GetComponent<TweenUtil>();
 		if (tweenUtil != null && !p_bAllowMultiple) {
-			UnityEngine.Object.Destroy(tweenUtil);
+			UnityEngine.Object.DestroyImmediate(tweenUtil);
 		}
 		
 		tweenUtil = p_gameObject.AddComponent<TweenUtil>();
@@ -29,7 +29,7 @@ public static class TweenCustom {
 	public static void Remove(GameObject p_gameObject) {
 		TweenUtil tweenUtil = p_gameObject.GetComponent<TweenUtil>();
 		if (tweenUtil != null) {
-			UnityEngine.Object.Destroy(tweenUtil);
+			UnityEngine.Object.DestroyImmediate(tweenUtil);
 		}
 	}
 

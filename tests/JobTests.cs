@@ -71,6 +71,12 @@ public class JobTests : GameTest
         Frames(5);
         Assert.Equal(0.25f, first, 4);
         Assert.Equal(0.5f, second, 4);
+
+        TweenCustom.Add(tweened, 2, 3, 1f, p_value => first = p_value, null);
+        TweenCustom.Remove(tweened);
+        Frames(5);
+        Assert.Equal(0.25f, first, 4);
+        Assert.False(TweenCustom.HasTween(tweened));
     }
 
     [Fact]
@@ -168,6 +174,11 @@ public class JobTests : GameTest
         first.gameObject.SetActive(true);
         Assert.Equal(0f, first.horizontalNormalizedPosition);
         Assert.Equal(1f, first.verticalNormalizedPosition);
+
+        second.GetComponent<AutoScrollScrollRect>().enabled = false;
+        float stopped = second.horizontalNormalizedPosition;
+        Frames(5);
+        Assert.Equal(stopped, second.horizontalNormalizedPosition);
     }
 
     [Fact]

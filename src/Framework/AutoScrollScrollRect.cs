@@ -39,6 +39,15 @@ namespace Framework
             StartScroll();
         }
 
+        /// <summary>
+        /// Stops the endless tweens when disabled or destroyed; OnEnable starts them again.
+        /// </summary>
+        private void OnDisable()
+        {
+            DOTween.Kill(m_horizontalTweenId, false);
+            DOTween.Kill(m_verticalTweenId, false);
+        }
+
         private void StartScroll()
         {
             // Restarts cleanly on each enable: old tweens are killed and the position reset before

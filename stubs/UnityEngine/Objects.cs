@@ -20,6 +20,12 @@ namespace UnityEngine
             Host.s_destroyQueue.Add(p_object);
         }
 
+        /// <summary>Destroys the object at once.</summary>
+        public static void DestroyImmediate(Object p_object)
+        {
+            Host.DestroyNow(p_object);
+        }
+
         public static void DontDestroyOnLoad(Object p_target)
         {
             GameObject l_gameObject = p_target as GameObject ?? ((Component)p_target).gameObject;
@@ -135,8 +141,8 @@ namespace UnityEngine
             {
                 bool l_wasEnabled = m_enabled;
                 m_enabled = value;
-                if (!l_wasEnabled && value && this is MonoBehaviour l_behaviour && l_behaviour.m_awoken && gameObject.activeInHierarchy)
-                    Host.Send(l_behaviour, "OnEnable");
+                if (l_wasEnabled != value && this is MonoBehaviour l_behaviour && l_behaviour.m_awoken && gameObject.activeInHierarchy)
+                    Host.Send(l_behaviour, value ? "OnEnable" : "OnDisable");
             }
         }
     }
