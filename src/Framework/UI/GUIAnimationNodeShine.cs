@@ -167,7 +167,8 @@ namespace Framework.UI
 			// Dropping the running tween first stops an old completion from re-showing the bar
 			// after the new state is set.
 			TweenCustom.Remove(m_nodeRoot.gameObject);
-			PlayAnimation();
+			if (p_value)
+				PlayAnimation();
 			m_glowSegment.anchoredPosition = m_initialPos;
 			m_glowSegment.gameObject.SetActive(p_value);
 		}

@@ -109,7 +109,7 @@ namespace Framework.UI
 			m_toggled = p_value;
 			m_timer = 0f;
 		
-			if (!p_value)
+			if (!p_value && m_node != null)
 			{
 				m_node.Toggle(false);
 			}

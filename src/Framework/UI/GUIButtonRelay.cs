@@ -48,6 +48,9 @@ namespace Framework.UI
 
         public void Reset()
         {
+            // The editor also calls Reset when the component is added, before Awake built the nodes.
+            if (m_nodes == null)
+                return;
             foreach (var t_node in m_nodes.Values)
             {
                 t_node.Reset();
