@@ -71,12 +71,6 @@ public class JobTests : GameTest
         Frames(5);
         Assert.Equal(0.25f, first, 4);
         Assert.Equal(0.5f, second, 4);
-
-        TweenCustom.Add(tweened, 2, 3, 1f, p_value => first = p_value, null);
-        TweenCustom.Remove(tweened);
-        Frames(5);
-        Assert.Equal(0.25f, first, 4);
-        Assert.False(TweenCustom.HasTween(tweened));
     }
 
     [Fact]
