@@ -88,12 +88,7 @@ public class ResourcesManagerSettings : ScriptableObject
                 return e.key == p_key;
         };
 
-        Sprite spr = Get( f, m_others );
-        if  ( spr != null )
-        {
-            return spr;
-        }
-        return null;
+        return Get( f, m_others );
     }
 
 

@@ -41,8 +41,7 @@ public static class TweenCustom {
 	}
 
 	public static bool HasTween(GameObject p_gameObject) {
-		TweenUtil tween = p_gameObject.GetComponent<TweenUtil>();
-		return tween != null;
+		return p_gameObject.GetComponent<TweenUtil>() != null;
 	}
 
 	private enum TweenType {

@@ -60,10 +60,8 @@ namespace Framework
 
 		private void Awake()
 		{
-            var version = Application.version;
-
             m_progressBarFullSize = m_progressBar.GetComponent<RectTransform>().sizeDelta;
-			SetVersionText(" " + version);
+			SetVersionText(" " + Application.version);
 
 			UpdateHUDIfNeeds(0f, "==START==");
 
@@ -196,8 +194,7 @@ namespace Framework
 					break;
 				}
 			}
-			float ratio = weightSoFar / totalWeight;
-			return ratio;
+			return weightSoFar / totalWeight;
 		}
 
 		private void OnloaderLoadComplete(ILoader p_loader, string p_loadingText = null)
@@ -265,8 +262,7 @@ namespace Framework
 			// Truncated to a whole percent, so 0.999 shows 99%.
 			string text = ((int)(p_updateRatio * 100f)).ToString() + '%';
 
-			string debugInfo = "[LoadingScreenWithProgression] UpdateHUDIfNeeds - (" + text + ") " + p_currentLoader;
-             Debug.Log(debugInfo);
+			Debug.Log("[LoadingScreenWithProgression] UpdateHUDIfNeeds - (" + text + ") " + p_currentLoader);
 
 			if (m_progressBar != null && m_progressBar.gameObject.activeSelf)
 			{

@@ -221,8 +221,7 @@ namespace Framework {
 			} else {
 				// Only build-listed scene names pass, so bad names are rejected before any sound
 				// or history change.
-				bool sceneExist = Application.CanStreamedLevelBeLoaded(p_sceneName);
-				if (!sceneExist) {
+				if (!Application.CanStreamedLevelBeLoaded(p_sceneName)) {
 					Debug.LogWarning("[SceneLoader]  Cannot load scene, the scene " + (p_sceneName ?? "<null>") + " doesn't exist.");
 					return false;
 				}
@@ -319,16 +318,14 @@ namespace Framework {
 						yield return new WaitForEndOfFrame();
 					}
 
-					Scene nextSceneObject = SceneManager.GetSceneByName(CurrentScene);
-					SceneManager.MergeScenes(temporaryScene, nextSceneObject);
+					SceneManager.MergeScenes(temporaryScene, SceneManager.GetSceneByName(CurrentScene));
 
 					EventDidLoadScene(CurrentScene);
 				}
 
 				// Runs for resumed and freshly loaded scenes alike, so the target always ends up
 				// as the active scene.
-				Scene newScene = SceneManager.GetSceneByName(CurrentScene);
-				SceneManager.SetActiveScene(newScene);
+				SceneManager.SetActiveScene(SceneManager.GetSceneByName(CurrentScene));
 
 				if (!string.IsNullOrEmpty(l_previousScene)) {
 					// Scenes marked for caching are only deactivated and recorded as cached; every
