@@ -53,7 +53,7 @@ public static class TweenCustom {
 		TweenType m_type;
 		float m_from;
 		float m_diff;
-		float m_duration;
+		float m_inverseDuration;
 		Action<float> m_action;
 		Func<float, float> m_func;
 		Action m_callBack;
@@ -65,7 +65,7 @@ public static class TweenCustom {
 			m_diff = p_diff;
 			// Holds the reciprocal of the duration, so timer advances deltaTime/duration each
 			// frame. For example, a 0.5 s duration gives 2, so 0.25 s gives a timer of 0.5.
-			m_duration = 1 / p_duration;
+			m_inverseDuration = 1 / p_duration;
 			m_action = p_action;
 			m_callBack = p_callBack;
 			m_type = TweenType.Linear;
@@ -74,7 +74,7 @@ public static class TweenCustom {
 		public void Init(float p_from, float p_diff, float p_duration, Action<float> p_action, Func<float, float> p_func, Action p_callBack) {
 			m_from = p_from;
 			m_diff = p_diff;
-			m_duration = 1 / p_duration;
+			m_inverseDuration = 1 / p_duration;
 			m_action = p_action;
 			m_func = p_func;
 			m_callBack = p_callBack;
@@ -88,7 +88,7 @@ public static class TweenCustom {
 		void Update() {
 			// The timer is clamped to [0,1], so it hits exactly 1 and the == check below ends the
 			// tween.
-			m_timer = Mathf.Clamp(m_timer + Time.deltaTime * m_duration, 0, 1);
+			m_timer = Mathf.Clamp(m_timer + Time.deltaTime * m_inverseDuration, 0, 1);
 			float l_value = 0;
 			switch (m_type) {
 			case TweenType.Linear:
