@@ -131,6 +131,6 @@ public class PromptTests : GameTest
         Assert.Equal("13", Get<Text>("FPS").text);
         Frames(10, 0.05f);
         Assert.Equal("20", Get<Text>("FPS").text);
-        Assert.Equal("1000", Get<Text>("Sort Order").text);
+        Assert.Equal(GenericPopupController.DEFAULT_SORTING_ORDER.ToString(), Get<Text>("Sort Order").text);
     }
 }
