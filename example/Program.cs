@@ -14,7 +14,7 @@ public static class Program
     {
         Scenes.Register(p_args.Length > 0 ? p_args : Scenes.LoaderPaths);
         Host.LoadFirstScene();
-        for (int frame = 0; frame < 60 * 30 && !Ended(); frame++)
+        for (int frame = 0; frame < 60 * Application.targetFrameRate && !Ended(); frame++)
         {
             Thread.Sleep(1000 / Application.targetFrameRate);
             Host.Frame(1f / Application.targetFrameRate);
