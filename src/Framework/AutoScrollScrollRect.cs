@@ -24,7 +24,7 @@ namespace Framework
 
         private ScrollRect m_scrollRect;
         /// <summary>
-        /// Ids of this instance's own, so enabling one scroller leaves the tweens of others.
+        /// This instance's own ids, so enabling one scroller leaves the tweens of the others alone.
         /// </summary>
         private object m_horizontalTweenId = new object();
         private object m_verticalTweenId = new object();
